@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace GlobalizerCmd
 {
@@ -29,17 +30,18 @@ namespace GlobalizerCmd
                 else
                 {
                     // Each argument is wrapped in quotes so paths with spaces reach the tool as
-                    // one argument; an argument that itself holds a quote is passed unescaped.
-                    argsBuilder.AppendFormat("\"{0}\" /build ", args[0]);
+                    // one argument; trailing backslashes are doubled so they don't escape the closing
+                    // quote, and an argument that itself holds a quote is passed unescaped.
+                    argsBuilder.AppendFormat("\"{0}\" /build ", Regex.Replace(args[0], @"\\+$", "$0$0"));
 
                     for (int i = 1; i < args.Length; i++)
                     {
                         string arg = args[i];
                         // Any user-supplied /build is dropped, matched case-insensitively, because
                         // one is always inserted after the input file.
-                        if (arg.ToLower() != "/build")
+                        if (arg.ToLowerInvariant() != "/build")
                         {
-                            argsBuilder.AppendFormat("\"{0}\" ", arg);
+                            argsBuilder.AppendFormat("\"{0}\" ", Regex.Replace(arg, @"\\+$", "$0$0"));
                         }
                     }
                 }

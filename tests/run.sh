@@ -31,7 +31,7 @@ part=1 check "no arguments" 1 "GlobalizerCmd <input file> [options]"
 check "tool missing" 1 "Globalizer.exe was not found at $out/Globalizer.exe" "in put.txt"
 
 cp "$OLDPWD/stubs/Globalizer.exe" "$out/"
-check "build" 0 $'in put.txt\n/build\n-v\nx y' "in put.txt" /BUILD -v "x y"
+check "build" 0 $'in put.txt\n/build\nd\\\n-v\nx y' "in put.txt" /BUILD 'd\' -v "x y"
 check "tool's exit code" 2 $'none.txt\n/build\nInput file not found: none.txt' none.txt
 check "help" 0 "/?" "/?" more
 
